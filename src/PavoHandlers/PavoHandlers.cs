@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using System;
+using System.Configuration;
 using System.Net.Http;
 using System.Text;
 
@@ -11,7 +12,7 @@ namespace Manager.PavoHandlers
 	/// </summary>
 	public static class PavoHandlers
 	{
-		private static string baseUrl = "http://192.168.1.109:4567";
+		private static string baseUrl = ConfigurationManager.AppSettings["PavoUrl"];
 		private static string DeviceSerialNumber { get; set; }
 		private static string DeviceFingerprint { get; set; }
 		/// <summary>

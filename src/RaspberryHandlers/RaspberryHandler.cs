@@ -1,6 +1,7 @@
 using Manager.LogHandlers;
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Net.Http;
 
 namespace Manager.RaspberryHandlers
@@ -29,7 +30,7 @@ namespace Manager.RaspberryHandlers
 					{
 						// HTTP error status codes are not checked; only network failures or
 						// timeouts produce a failure result.
-						client.GetAsync(new Uri(string.Format("http://192.168.1.4:3000/{0}/{1}", pin.Item1, pin.Item2))).GetAwaiter().GetResult();
+						client.GetAsync(new Uri(string.Format("{0}/{1}/{2}", ConfigurationManager.AppSettings["RaspberryUrl"], pin.Item1, pin.Item2))).GetAwaiter().GetResult();
 					}
 				}
 				return new RaspberryResult() { Success = true, Message = "" };

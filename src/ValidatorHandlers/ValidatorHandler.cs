@@ -6,6 +6,13 @@ using System.Threading.Tasks;
 
 namespace Manager.ValidatorHandlers
 {
+	public class ValidatorResult
+	{
+		public bool Success { get; set; }
+		public string Message { get; set; }
+		public string Port { get; set; }
+	}
+
 	/// <summary>
 	/// Static facade over a single shared CValidator; every method mutates the same instance and
 	/// port, so calls must not overlap.
