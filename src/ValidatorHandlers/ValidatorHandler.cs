@@ -22,6 +22,7 @@ namespace Manager.ValidatorHandlers
 		public static string ValidatorPort { get; set; } = string.Empty;
 		public static CValidator Validator { get; set; } = new CValidator();
 		private static bool IsRunning { get; set; } = false;
+		private static Task PollTask { get; set; } = Task.CompletedTask;
 
 		[LogAspect]
 		public static void Init()
@@ -98,7 +99,7 @@ namespace Manager.ValidatorHandlers
 
 						// Background poll loop every 100 ms; it stops only when Disconnect clears
 						// IsRunning.
-						Task.Run(() =>
+						PollTask = Task.Run(() =>
 						{
 							while (IsRunning)
 							{
@@ -127,9 +128,10 @@ namespace Manager.ValidatorHandlers
 
 			try
 			{
-				// The flag is cleared before the port closes so the poll loop exits on its next
-				// check.
+				// The flag is cleared and the poll loop waited out before the port is used here, so
+				// the two never talk to the device at once.
 				IsRunning = false;
+				Task.WaitAny(PollTask);
 				Validator.DisableValidator();
 				Validator.SSPComms.CloseComPort();
 				return new ValidatorResult { Success = true, Message = "" };

@@ -2,6 +2,7 @@
 // serial port, neither of which can be had here. It simulates one validator on the port that the
 // environment variable VALIDATOR_PORT names; with it unset there is no device at all.
 using System;
+using System.Threading;
 
 public static class Global
 {
@@ -39,6 +40,7 @@ public class CValidator
 	public CommandStructure CommandStructure { get; } = new CommandStructure();
 	public char UnitType { get; private set; } = char.MaxValue;
 	public bool Enabled { get; private set; }
+	private int busy;
 
 	public bool OpenComPort()
 	{
@@ -100,11 +102,15 @@ public class CValidator
 		return Command(Ok);
 	}
 
-	// A command reaches the device only through an open port; the device answers with its code.
+	// A command reaches the device only through an open port and takes a while on the line; one
+	// sent while another is still on the line is garbled and gets no answer. The device answers
+	// with its code.
 	private bool Command(byte answer)
 	{
-		if (!SSPComms.IsOpen) return false;
+		if (!SSPComms.IsOpen || Interlocked.Exchange(ref busy, 1) == 1) return false;
+		Thread.Sleep(20);
 		CommandStructure.ResponseData[0] = answer;
+		Volatile.Write(ref busy, 0);
 		return answer == Ok;
 	}
 }
