@@ -5,6 +5,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 
 namespace Manager
 {
@@ -50,11 +51,27 @@ namespace Manager
 				case "validator connect": return Print(ValidatorHandler.Connect());
 				case "validator disconnect": return Print(ValidatorHandler.Disconnect());
 				case "validator reset": return Print(ValidatorHandler.Reset());
-				case "pavo info": PavoHandlers.PavoHandlers.GetDeviceInfo(); return true;
-				case "pavo pair": PavoHandlers.PavoHandlers.PairDevice(); return true;
-				case "pavo eod": PavoHandlers.PavoHandlers.EndOfDay(); return true;
+				case "pavo info": return Wait(PavoHandlers.PavoHandlers.GetDeviceInfo());
+				case "pavo pair": return Wait(PavoHandlers.PavoHandlers.PairDevice());
+				case "pavo eod": return Wait(PavoHandlers.PavoHandlers.EndOfDay());
 				default: return false;
 			}
+		}
+
+		/// <summary>
+		/// Waits for a terminal call; it prints nothing unless the call fails.
+		/// </summary>
+		private static bool Wait(Task call)
+		{
+			try
+			{
+				call.Wait();
+			}
+			catch (AggregateException ex)
+			{
+				Console.WriteLine("Hata: " + ex.InnerException.Message);
+			}
+			return true;
 		}
 
 		private static bool Print(object result)

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
-using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Manager.Tests
@@ -27,25 +27,22 @@ namespace Manager.Tests
 		}
 
 		[Fact]
-		public void PavoPairsWithTheDeviceIdentityAndSendsTheNextSequence()
+		public async Task PavoPairsWithTheDeviceIdentityAndSendsTheNextSequence()
 		{
 			PavoTerminal terminal = new PavoTerminal("PAV0000042", "FP-42", 40);
 			terminal.Start(ConfigurationManager.AppSettings["PavoUrl"]);
-			Pending pending = new Pending();
-			SynchronizationContext.SetSynchronizationContext(pending);
 			try
 			{
-				pending.Run(PavoHandlers.PavoHandlers.EndOfDay);
+				await PavoHandlers.PavoHandlers.EndOfDay();
 				Assert.Empty(terminal.Lines);
 
-				pending.Run(PavoHandlers.PavoHandlers.GetDeviceInfo);
-				pending.Run(PavoHandlers.PavoHandlers.PairDevice);
-				pending.Run(PavoHandlers.PavoHandlers.EndOfDay);
-				pending.Run(PavoHandlers.PavoHandlers.EndOfDay);
+				await PavoHandlers.PavoHandlers.GetDeviceInfo();
+				await PavoHandlers.PavoHandlers.PairDevice();
+				await PavoHandlers.PavoHandlers.EndOfDay();
+				await PavoHandlers.PavoHandlers.EndOfDay();
 			}
 			finally
 			{
-				SynchronizationContext.SetSynchronizationContext(null);
 				terminal.Stop();
 			}
 
@@ -60,28 +57,5 @@ namespace Manager.Tests
 			Assert.DoesNotContain(terminal.Lines, line => line.Contains("\"HasError\":true"));
 		}
 
-		/// <summary>
-		/// Counts the async void calls started under it, so that the test can wait for each one.
-		/// </summary>
-		private class Pending : SynchronizationContext
-		{
-			private int count;
-
-			public override void OperationStarted()
-			{
-				Interlocked.Increment(ref count);
-			}
-
-			public override void OperationCompleted()
-			{
-				Interlocked.Decrement(ref count);
-			}
-
-			public void Run(Action call)
-			{
-				call();
-				Assert.True(SpinWait.SpinUntil(() => Volatile.Read(ref count) == 0, 10000));
-			}
-		}
 	}
 }

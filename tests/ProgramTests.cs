@@ -29,7 +29,7 @@ namespace Manager.Tests
 		{
 			ValidatorHandler.ValidatorPort = string.Empty;
 			StringWriter output = new StringWriter();
-			Console.SetIn(new StringReader("qr 7\nvalidator connect\nhello\npins 17\nexit\nqr 8\n"));
+			Console.SetIn(new StringReader("qr 7\nvalidator connect\npavo info\nhello\npins 17\nexit\nqr 8\n"));
 			Console.SetOut(output);
 			try
 			{
@@ -41,11 +41,12 @@ namespace Manager.Tests
 			}
 
 			string[] lines = output.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-			Assert.Equal(4, lines.Length);
+			Assert.Equal(5, lines.Length);
 			Assert.StartsWith("{\"Success\":true,\"QR\":\"data:image/png;base64,", lines[0]);
 			Assert.Equal("{\"Success\":false,\"Message\":\"Para sayma cihazına bağlanılamadı\",\"Port\":null}", lines[1]);
-			Assert.StartsWith("Kullanım: ", lines[2]);
+			Assert.StartsWith("Hata: ", lines[2]);
 			Assert.StartsWith("Kullanım: ", lines[3]);
+			Assert.StartsWith("Kullanım: ", lines[4]);
 		}
 	}
 }

@@ -3,6 +3,7 @@ using System;
 using System.Configuration;
 using System.Net.Http;
 using System.Text;
+using System.Threading.Tasks;
 
 namespace Manager.PavoHandlers
 {
@@ -22,10 +23,9 @@ namespace Manager.PavoHandlers
 		private static int Sequence { get; set; } = 1;
 
 		/// <summary>
-		/// This is async void, so callers cannot await it and exceptions here are not returned to
-		/// them; a network failure surfaces as an unobserved exception.
+		/// Callers await the returned task, which carries any network failure to them.
 		/// </summary>
-		public static async void GetDeviceInfo()
+		public static async Task GetDeviceInfo()
 		{
 			string url = baseUrl + "/GetDeviceInfo";
 			GetDeviceInfoRequest deviceInfoRequest = new GetDeviceInfoRequest
@@ -66,7 +66,7 @@ namespace Manager.PavoHandlers
 			}
 		}
 
-		public static async void PairDevice()
+		public static async Task PairDevice()
 		{
 			// Returns silently when there is no identity yet, so pairing before GetDeviceInfo has
 			// completed does nothing.
@@ -96,7 +96,7 @@ namespace Manager.PavoHandlers
 			}
 		}
 
-		public static async void EndOfDay()
+		public static async Task EndOfDay()
 		{
 			if (string.IsNullOrEmpty(DeviceSerialNumber) || string.IsNullOrEmpty(DeviceFingerprint)) return;
 			string url = baseUrl + "/PerformEOD";
