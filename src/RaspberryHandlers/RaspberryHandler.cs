@@ -28,9 +28,9 @@ namespace Manager.RaspberryHandlers
 					// sends nothing and still returns success.
 					foreach (Tuple<int, int> pin in pins)
 					{
-						// HTTP error status codes are not checked; only network failures or
-						// timeouts produce a failure result.
-						client.GetAsync(new Uri(string.Format("{0}/{1}/{2}", ConfigurationManager.AppSettings["RaspberryUrl"], pin.Item1, pin.Item2))).GetAwaiter().GetResult();
+						// An HTTP error status, a network failure or a timeout produces a failure
+						// result.
+						client.GetAsync(new Uri(string.Format("{0}/{1}/{2}", ConfigurationManager.AppSettings["RaspberryUrl"], pin.Item1, pin.Item2))).GetAwaiter().GetResult().EnsureSuccessStatusCode();
 					}
 				}
 				return new RaspberryResult() { Success = true, Message = "" };
