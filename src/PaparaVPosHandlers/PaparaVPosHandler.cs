@@ -15,16 +15,16 @@ namespace Manager.PaparaVPosHandlers
 				// The order ID is appended without URL encoding, so characters like & or # change
 				// the query string.
 				string text = "https://payment.kioskpay.example/?order_id=" + orderId;
-				using (QRCodeGenerator qr = new QRCodeGenerator())
+				using (QRCodeGenerator qrGenerator = new QRCodeGenerator())
 				{
 					// ECC level Q lets the code be read with roughly a quarter of it damaged.
-					using (QRCodeData data = qr.CreateQrCode(text, QRCodeGenerator.ECCLevel.Q))
+					using (QRCodeData data = qrGenerator.CreateQrCode(text, QRCodeGenerator.ECCLevel.Q))
 					{
-						using (QRCode qr2 = new QRCode(data))
+						using (QRCode qrCode = new QRCode(data))
 						{
 							// 20 pixels per QR module, so the image side is 20 times the module
 							// count including the quiet zone.
-							using (Bitmap qrBitmap = qr2.GetGraphic(20))
+							using (Bitmap qrBitmap = qrCode.GetGraphic(20))
 							{
 								using (MemoryStream ms = new MemoryStream())
 								{
