@@ -41,11 +41,11 @@ namespace Manager.ValidatorHandlers
 				for (int i = 1; i <= 20; i++)
 					comPorts.Add(string.Format("COM{0}", i));
 
-				foreach (string item in comPorts)
+				foreach (string comPort in comPorts)
 				{
 					try
 					{
-						SetupValidator(item);
+						SetupValidator(comPort);
 						// Two attempts per port, 100 ms apart, before moving on to the next port.
 						for (int i = 1; i <= 2; i++)
 						{
@@ -54,8 +54,8 @@ namespace Manager.ValidatorHandlers
 								// The port is closed again after a successful probe; Connect
 								// reopens it with the longer timeout.
 								Validator.SSPComms.CloseComPort();
-								ValidatorPort = item;
-								return new ValidatorResult { Success = true, Message = "", Port = item };
+								ValidatorPort = comPort;
+								return new ValidatorResult { Success = true, Message = "", Port = comPort };
 							}
 							Thread.Sleep(100);
 						}
@@ -209,9 +209,9 @@ namespace Manager.ValidatorHandlers
 			if (Validator.OpenComPort() && Validator.NegotiateKeys())
 			{
 				Validator.CommandStructure.EncryptionStatus = true;
-				byte b = FindMaxProtocolVersion();
+				byte version = FindMaxProtocolVersion();
 				// Versions 6 and below are left at the device default.
-				if (b > 6) Validator.SetProtocolVersion(b);
+				if (version > 6) Validator.SetProtocolVersion(version);
 				Validator.ValidatorSetupRequest();
 				Validator.GetSerialNumber();
 				if (IsUnitTypeSupported(Validator.UnitType))
@@ -229,8 +229,7 @@ namespace Manager.ValidatorHandlers
 		private static bool IsUnitTypeSupported(char type)
 		{
 			// Only unit type '\0' is accepted.
-			bool isSupported = type == '\0';
-			return isSupported;
+			return type == '\0';
 		}
 
 		[LogAspect]
@@ -239,13 +238,13 @@ namespace Manager.ValidatorHandlers
 			// Raises the version from 6 until the device answers 248, then returns the last one
 			// tried before it; for example, a 248 reply at 8 gives 7. If nothing up to 20 is
 			// rejected, it falls back to 6.
-			byte b = 6;
+			byte version = 6;
 			while (true)
 			{
-				Validator.SetProtocolVersion(b);
-				if (Validator.CommandStructure.ResponseData[0] == 248) return --b;
-				b++;
-				if (b > 20) return 6;
+				Validator.SetProtocolVersion(version);
+				if (Validator.CommandStructure.ResponseData[0] == 248) return --version;
+				version++;
+				if (version > 20) return 6;
 			}
 		}
 	}
