@@ -56,6 +56,5 @@ namespace Manager.Tests
 			Assert.Contains("\"TransactionSequence\":43,", requests[3]);
 			Assert.DoesNotContain(terminal.Lines, line => line.Contains("\"HasError\":true"));
 		}
-
 	}
 }
